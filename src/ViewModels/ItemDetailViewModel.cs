@@ -212,7 +212,7 @@ namespace Abfahrtsmonitor.ViewModels
                 Description = Description,
             };
 
-            var result = DataStore.UpdateItemAsync(item);
+            DataStore.UpdateItemAsync(item);
 
         }
 
