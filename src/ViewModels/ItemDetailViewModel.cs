@@ -335,7 +335,7 @@ namespace Abfahrtsmonitor.ViewModels
             // or "arr"). Each board requests 40 journeys with no additional time.
             string url = "https://fahrplan.oebb.at/bin/stboard.exe/dn?L=vs_scotty.vs_liveticker&evaId="
                     + stationsId + "&boardType=" + type + "&productsFilter=" + produktFilter +
-                    "&dirInput=&tickerID=dep&start=yes&eqstops=" + stationsTyp + "&showJourneys=" + 40.ToString()
+                    "&dirInput=&tickerID=dep&start=yes&eqstops=" + stationsTyp + "&showJourneys=40"
                     + "&additionalTime=" + additionalTime.ToString();
             return url;
         }
